@@ -71,7 +71,7 @@ namespace FingerClient
             //站点信息串生成
             string sign = "YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX";
             sign = FormsAuthentication.HashPasswordForStoringInConfigFile(sign, "MD5").ToLower();
-            strFileName = "sign=" + sign + "&staffid=" + CEnCode.StrEncode(staffid) + "&type=" + CEnCode.StrEncode("1") + "&posttime="+CEnCode.StrEncode(posttime);
+            strFileName = "sign=" + sign + "&staffid=" + CEnCode.StrEncode(staffid) + "&type=" + CEnCode.StrEncode(type) + "&posttime="+CEnCode.StrEncode(posttime);
             url = url + "?" + strFileName;
             //发送并接收返回数据
             strContent = SendAndGetInterfaceData(url,strFileName);
