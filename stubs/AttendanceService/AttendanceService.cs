@@ -1,6 +1,6 @@
 // Stand-in for the attendance web service that FingerClient calls: the real service can't be had here.
 // A small working replacement on 127.0.0.1 (port 8018, that of the client's Config.ini, or the first argument).
-// Accounts come from accounts.txt beside this program, one a line: login,password,user id,company name,
+// Accounts come from accounts.txt beside this program (read at start), one a line: login,password,user id,company name,
 // attendance admin (1 or 0). Attendance records are appended to records.txt there and printed; the
 // recognition data of the last upload is kept in fingerdata.txt there.
 using System;
@@ -16,6 +16,7 @@ namespace FingerClient
     static class AttendanceService
     {
         static readonly string dir = AppDomain.CurrentDomain.BaseDirectory;
+        static readonly string[][] accounts = File.ReadAllLines(Path.Combine(dir, "accounts.txt")).Select(line => line.Split(',')).ToArray();
 
         static void Main(string[] args)
         {
@@ -40,7 +41,6 @@ namespace FingerClient
         static string Answer(string path, NameValueCollection query, string body)
         {
             if (query["sign"] != Md5("YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX")) return "-3";
-            string[][] accounts = File.ReadAllLines(Path.Combine(dir, "accounts.txt")).Select(line => line.Split(',')).ToArray();
             string data = Path.Combine(dir, "fingerdata.txt");
             switch (path)
             {
@@ -50,10 +50,11 @@ namespace FingerClient
                     if (Md5(account[1]) != query["pwd"]) return "-1";
                     return account[4] == "1" ? account[2] + "," + account[3] : "0";
                 case "/post":
-                    string[] record = new[] { "staffid", "type", "posttime" }.Select(name => CEnCode.StrDecode(query[name] ?? "")).ToArray();
-                    if (record.Any(value => value == "" || value == "-1")) return "0";
-                    File.AppendAllText(Path.Combine(dir, "records.txt"), string.Join(",", record) + "\n");
-                    Console.WriteLine("record: " + string.Join(",", record));
+                    string[] fields = new[] { "staffid", "type", "posttime" }.Select(name => CEnCode.StrDecode(query[name] ?? "")).ToArray();
+                    if (fields.Any(value => value == "" || value == "-1")) return "0";
+                    string record = string.Join(",", fields);
+                    File.AppendAllText(Path.Combine(dir, "records.txt"), record + "\n");
+                    Console.WriteLine("record: " + record);
                     return "1";
                 case "/upload":
                     File.WriteAllText(data, body);
