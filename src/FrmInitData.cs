@@ -222,7 +222,10 @@ namespace FingerClient
                 }
                 else
                 {
-                    Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\Microsoft\\Windows\\CurrentVersion\\Run", Application.ProductName, false);
+                    using (Microsoft.Win32.RegistryKey run = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run"))
+                    {
+                        run.DeleteValue(Application.ProductName, false);
+                    }
                     CInterface.SetAutoRun("0");
                 }
             }
