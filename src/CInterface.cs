@@ -135,7 +135,7 @@ namespace FingerClient
             string sign = "YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX";
             sign = FormsAuthentication.HashPasswordForStoringInConfigFile(sign, "MD5").ToLower();
             string strPwd = FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5").ToLower();
-            strFileName = "sign=" + sign + "&loginname=" + loginname + "&pwd=" + strPwd;
+            strFileName = "sign=" + sign + "&loginname=" + HttpUtility.UrlEncode(loginname) + "&pwd=" + strPwd;
             url = url + "?" + strFileName;
             //发送并接收返回数据
             strContent = SendAndGetInterfaceData(url, strFileName);
