@@ -35,9 +35,10 @@ namespace FingerClient
             StreamReader sr = null;
             try
             {
-                Stream newStream = wbRequest.GetRequestStream();
-                newStream.Write(byteArray, 0, byteArray.Length);    //写入参数
-                newStream.Close();
+                using (Stream newStream = wbRequest.GetRequestStream())
+                {
+                    newStream.Write(byteArray, 0, byteArray.Length);    //写入参数
+                }
                 response = (HttpWebResponse)wbRequest.GetResponse();
                 sr = new StreamReader(response.GetResponseStream(), EC);
                 strReturn = HttpUtility.HtmlDecode(sr.ReadToEnd());
