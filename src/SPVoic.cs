@@ -59,8 +59,9 @@ namespace FingerClient
             {
                this.m_SpVoice=Activator.CreateInstance(this.m_SpVoiceType);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new Exception("无法获取SPVOIC", ex);
             }
             GetList();
 
@@ -110,12 +111,11 @@ namespace FingerClient
         {
             //文件流对象
             Object streamObj = Activator.CreateInstance(Type.GetTypeFromProgID("SAPI.SpFileStream"));
+            //打开文件
+            streamObj.GetType().InvokeMember("Open",
+                BindingFlags.InvokeMethod | BindingFlags.Instance, null, streamObj, new object[] { p_File, 3, false });
             try
             {
-                //打开文件
-                streamObj.GetType().InvokeMember("Open",
-                    BindingFlags.InvokeMethod | BindingFlags.Instance, null, streamObj, new object[] { p_File, 3, false });
-
                 //设置音色
                 this.m_SpVoiceType.InvokeMember("Voice", BindingFlags.SetProperty | BindingFlags.Instance, null, this.m_SpVoice, new object[] { this.m_Voices[m_VoiceIndex] });
                 //设置频率
@@ -130,13 +130,12 @@ namespace FingerClient
                 //等待完成
                 this.m_SpVoiceType.InvokeMember("WaitUntilDone",
                    BindingFlags.InvokeMethod | BindingFlags.Instance, null, this.m_SpVoice, new object[] { -1 });
-
-                //关闭文件
-                streamObj.GetType().InvokeMember("Close",
-                    BindingFlags.InvokeMethod | BindingFlags.Instance, null, streamObj, new object[] { });
             }
             finally
             {
+                //关闭文件
+                streamObj.GetType().InvokeMember("Close",
+                    BindingFlags.InvokeMethod | BindingFlags.Instance, null, streamObj, new object[] { });
                 Marshal.ReleaseComObject(streamObj);
             }
         }
