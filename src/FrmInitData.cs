@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Configuration;
 using System.Data.OleDb;
-using System.Security.Cryptography;
 using System.Text.RegularExpressions;
-using System.Web.Security;
 using System.Windows.Forms;
 
 namespace FingerClient
@@ -14,7 +12,7 @@ namespace FingerClient
         #region 界面设置
         protected override void Dispose(bool disposing)
         {
-            if (!(!disposing || this.components == null))
+            if (disposing && this.components != null)
             {
                 this.components.Dispose();
             }
@@ -218,7 +216,7 @@ namespace FingerClient
                 if (ckbAuto.Checked)
                 {
                     CInterface.SetAutoRun("1");
-                    Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\Microsoft\\Windows\\CurrentVersion\\Run", Application.ProductName, Application.StartupPath + "\\" + Application.ProductName + ".exe"); ;
+                    Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\Microsoft\\Windows\\CurrentVersion\\Run", Application.ProductName, Application.StartupPath + "\\" + Application.ProductName + ".exe");
                 }
                 else
                 {
@@ -257,7 +255,7 @@ namespace FingerClient
         private void FrmInitData_Load(object sender, EventArgs e)
         {
             string strConn = ConfigurationManager.ConnectionStrings["dbconn"].ConnectionString;
-            strConn = Regex.Split(strConn, "Data Source=")[0] + "Data Source=" + Application.StartupPath + "\\" + Regex.Split(strConn, "Data Source=")[1]; ;
+            strConn = Regex.Split(strConn, "Data Source=")[0] + "Data Source=" + Application.StartupPath + "\\" + Regex.Split(strConn, "Data Source=")[1];
             conn = new OleDbConnection(strConn);
             //读取开机启动设置
             string strIsAutoRun=CInterface.GetAutoRun();
