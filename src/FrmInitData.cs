@@ -22,7 +22,7 @@ namespace FingerClient
         {
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.btnClose = new System.Windows.Forms.Button();
-            this.btnSearch = new System.Windows.Forms.Button();
+            this.btnSet = new System.Windows.Forms.Button();
             this.label2 = new System.Windows.Forms.Label();
             this.ckbAuto = new System.Windows.Forms.CheckBox();
             this.txtPwd = new System.Windows.Forms.TextBox();
@@ -35,7 +35,7 @@ namespace FingerClient
             // groupBox1
             // 
             this.groupBox1.Controls.Add(this.btnClose);
-            this.groupBox1.Controls.Add(this.btnSearch);
+            this.groupBox1.Controls.Add(this.btnSet);
             this.groupBox1.Controls.Add(this.label2);
             this.groupBox1.Controls.Add(this.ckbAuto);
             this.groupBox1.Controls.Add(this.txtPwd);
@@ -58,20 +58,20 @@ namespace FingerClient
             this.btnClose.Text = "关闭";
             this.btnClose.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnClose.UseVisualStyleBackColor = true;
-            this.btnClose.Click += new System.EventHandler(this.button1_Click);
+            this.btnClose.Click += new System.EventHandler(this.btnClose_Click);
             // 
-            // btnSearch
+            // btnSet
             // 
-            this.btnSearch.Image = global::FingerClient.Properties.Resources.dl21;
-            this.btnSearch.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.btnSearch.Location = new System.Drawing.Point(96, 121);
-            this.btnSearch.Name = "btnSearch";
-            this.btnSearch.Size = new System.Drawing.Size(55, 25);
-            this.btnSearch.TabIndex = 9;
-            this.btnSearch.Text = "设置";
-            this.btnSearch.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.btnSearch.UseVisualStyleBackColor = true;
-            this.btnSearch.Click += new System.EventHandler(this.btn_set_Click);
+            this.btnSet.Image = global::FingerClient.Properties.Resources.dl21;
+            this.btnSet.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.btnSet.Location = new System.Drawing.Point(96, 121);
+            this.btnSet.Name = "btnSet";
+            this.btnSet.Size = new System.Drawing.Size(55, 25);
+            this.btnSet.TabIndex = 9;
+            this.btnSet.Text = "设置";
+            this.btnSet.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.btnSet.UseVisualStyleBackColor = true;
+            this.btnSet.Click += new System.EventHandler(this.btnSet_Click);
             // 
             // label2
             // 
@@ -157,7 +157,7 @@ namespace FingerClient
         private System.Windows.Forms.CheckBox ckbAuto;
         private System.Windows.Forms.Label label3;
         private Button btnClose;
-        private Button btnSearch;
+        private Button btnSet;
         #endregion
         public OleDbConnection conn = null;
         public FrmInitData()
@@ -171,7 +171,7 @@ namespace FingerClient
             get { return this.isDialog; }
             set { this.isDialog = value; }
         }
-        private void btn_set_Click(object sender, EventArgs e)
+        private void btnSet_Click(object sender, EventArgs e)
         {
             if (txtLogin.Text == "")
             {
@@ -268,7 +268,7 @@ namespace FingerClient
                 ckbAuto.Checked = false;
             }
         }  
-        private void button1_Click(object sender, EventArgs e)
+        private void btnClose_Click(object sender, EventArgs e)
         {
             this.Close(); 
         }

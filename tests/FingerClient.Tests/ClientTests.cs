@@ -129,7 +129,7 @@ namespace FingerClient.Tests
             frm.Show();
             frm.Controls.Find("txtLogin", true)[0].Text = "admin";
             frm.Controls.Find("txtPwd", true)[0].Text = "123456";
-            ((Button)frm.Controls.Find("btnSearch", true)[0]).PerformClick();
+            ((Button)frm.Controls.Find("btnSet", true)[0]).PerformClick();
             Assert.True(frm.IsDisposed);
             Assert.Equal("1001", CInterface.GetUserID());
             Assert.Equal("示例科技有限公司", CInterface.GetUserName());
