@@ -66,16 +66,16 @@ namespace FingerClient
             //返回值
             string strContent = "";
             //返回链接
-            string strFileName = "";
+            string strQuery = "";
             //获取接收数据网络地址
             string url = GetPostUrl();
             //站点信息串生成
             string sign = "YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX";
             sign = FormsAuthentication.HashPasswordForStoringInConfigFile(sign, "MD5").ToLower();
-            strFileName = "sign=" + sign + "&staffid=" + CEnCode.StrEncode(staffid) + "&type=" + CEnCode.StrEncode(type) + "&posttime="+CEnCode.StrEncode(posttime);
-            url = url + "?" + strFileName;
+            strQuery = "sign=" + sign + "&staffid=" + CEnCode.StrEncode(staffid) + "&type=" + CEnCode.StrEncode(type) + "&posttime="+CEnCode.StrEncode(posttime);
+            url = url + "?" + strQuery;
             //发送并接收返回数据
-            strContent = SendAndGetInterfaceData(url,strFileName);
+            strContent = SendAndGetInterfaceData(url,strQuery);
 
             return strContent;
         }  
@@ -88,17 +88,17 @@ namespace FingerClient
             //返回值
             string strContent = "";
             //返回链接
-            string strFileName = "";
+            string strQuery = "";
             //获取接收数据网络地址
             string url = GetDownLoadUrl();
             string userid = GetUserID();
             //站点信息串生成
             string sign = "YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX";
             sign = FormsAuthentication.HashPasswordForStoringInConfigFile(sign, "MD5").ToLower();
-            strFileName = "sign=" + sign + "&userid=" + CEnCode.StrEncode(userid);
-            url = url + "?" + strFileName;
+            strQuery = "sign=" + sign + "&userid=" + CEnCode.StrEncode(userid);
+            url = url + "?" + strQuery;
             //发送并接收返回数据
-            strContent = SendAndGetInterfaceData(url, strFileName);
+            strContent = SendAndGetInterfaceData(url, strQuery);
             return strContent;
         }
         /// <summary>
@@ -111,14 +111,14 @@ namespace FingerClient
             //返回值
             string strContent = "";
             //返回链接
-            string strFileName = "";
+            string strQuery = "";
             //获取接收数据网络地址
             string url = GetUpLoadUrl();
             //站点信息串生成
             string sign = "YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX";
             sign = FormsAuthentication.HashPasswordForStoringInConfigFile(sign, "MD5").ToLower();
-            strFileName = "sign=" + sign;
-            url = url + "?" + strFileName;
+            strQuery = "sign=" + sign;
+            url = url + "?" + strQuery;
             //发送并接收返回数据
             strContent = SendAndGetInterfaceData(url, strData);
             return strContent;
@@ -129,17 +129,17 @@ namespace FingerClient
             //返回值
             string strContent = "";
             //返回链接
-            string strFileName = "";
+            string strQuery = "";
             //获取接收数据网络地址
             string url = GetIDUrl();
             //站点信息串生成
             string sign = "YOUR_SIGN_PREFIX" + DateTime.Now.ToString("yyyy-MM-dd") + "YOUR_SIGN_SUFFIX";
             sign = FormsAuthentication.HashPasswordForStoringInConfigFile(sign, "MD5").ToLower();
             string strPwd = FormsAuthentication.HashPasswordForStoringInConfigFile(pwd, "MD5").ToLower();
-            strFileName = "sign=" + sign + "&loginname=" + HttpUtility.UrlEncode(loginname) + "&pwd=" + strPwd;
-            url = url + "?" + strFileName;
+            strQuery = "sign=" + sign + "&loginname=" + HttpUtility.UrlEncode(loginname) + "&pwd=" + strPwd;
+            url = url + "?" + strQuery;
             //发送并接收返回数据
-            strContent = SendAndGetInterfaceData(url, strFileName);
+            strContent = SendAndGetInterfaceData(url, strQuery);
             return strContent;
         }
         /// <summary>
