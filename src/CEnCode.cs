@@ -95,7 +95,7 @@ namespace FingerClient
                         }
                     }
                     strGetPer = index1.ToString() + index2.ToString() + index3.ToString();
-                    strGetPer = strGetPer.TrimStart('0').TrimStart('0');
+                    strGetPer = strGetPer.TrimStart('0');
                     strTemp += (char)int.Parse(strGetPer);
                 }
                 string strResult = string.Empty;
