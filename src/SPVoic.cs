@@ -80,7 +80,7 @@ namespace FingerClient
             //将枚举添加到集合
             for (int i = 0; i != count; i++)
             {
-                this.m_Voices.Add((Object)voicesObj.GetType().InvokeMember("Item",
+                this.m_Voices.Add(voicesObj.GetType().InvokeMember("Item",
                     BindingFlags.Instance | BindingFlags.InvokeMethod, null, voicesObj, new object[] { i }));
             }
         }
